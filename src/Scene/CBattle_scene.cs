@@ -11,6 +11,7 @@ namespace orekaji.Scene
     using System.Windows.Forms;
     using System.Drawing;
     using orekaji.Manager.Scene;
+    using MyLib;
     using Color = Microsoft.Xna.Framework.Graphics.Color;
     using Rectangle = Microsoft.Xna.Framework.Rectangle;
     using Point = System.Drawing.Point;

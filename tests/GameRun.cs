@@ -106,6 +106,23 @@ namespace orekaji.Tests
             }
         }
 
+        public void edit<T>(string name, Action<T> change)
+        {
+            T data = read<T>(name);
+            change(data);
+            write(name, data);
+        }
+
+        // やる気 as the game last saved it.
+        public int motivation()
+        {
+            return read<CKajiya_param>("param.xml").motivation;
+        }
+
+        // The centre of sword button i (0..8 left column, 9..17 right).
+        public static int sword_x(int i) { return 223 + 38 * (i / 9); }
+        public static int sword_y(int i) { return 80 + 25 * (i % 9); }
+
         public void Dispose()
         {
             if (game != null)

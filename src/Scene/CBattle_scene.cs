@@ -725,7 +725,7 @@ namespace orekaji.Scene
                     }
                     else
                     {
-                        alter_hit_flag = 2;
+                        alter_hit_flag = 1;
                         alter_hit_man = 1d;
                     }
                     hit_sword = l_sword;

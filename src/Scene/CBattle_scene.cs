@@ -381,6 +381,10 @@ namespace orekaji.Scene
                 delete_all_data();
                 save_all_xml();
                 load_all_xml();
+                // 国も剣も選ばれていないので、何も得ずに鍛冶屋へ戻る
+                // The wipe leaves no country or swords to fight with: fade back to the forge, gaining nothing.
+                my_hp = 0;
+                fade = 2;
             }
 
             MouseState ms = Mouse.GetState();

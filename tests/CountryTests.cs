@@ -7,22 +7,10 @@ namespace orekaji.Tests
     // The country screen (CMain_scene, state KUNI_), reached by button 1 on the forge screen.
     public class CountryTests
     {
-        // Pixels of the text area's rows y0..y1 that are black (text) or dark green (the weakness hint).
-        static int pixels(Bitmap screen, int y0, int y1, bool green)
+        // The weakness hint's dark green.
+        static int green(Bitmap screen, int y0, int y1)
         {
-            int count = 0;
-            for (int y = y0; y < y1; y++)
-            {
-                for (int x = 10; x < 200; x++)
-                {
-                    Color c = screen.GetPixel(x, y);
-                    if (green ? c.G > 60 && c.R < 50 && c.B < 50 : c.R < 80 && c.G < 80 && c.B < 80)
-                    {
-                        count++;
-                    }
-                }
-            }
-            return count;
+            return GameRun.pixels(screen, y0, y1, c => c.G > 60 && c.R < 50 && c.B < 50);
         }
 
         // The centres of countries 0, 9 and 11 on the map: ConstParam.COUNTRY_POS_ + (25, 25).
@@ -50,10 +38,10 @@ namespace orekaji.Tests
                 run.click(country_x(9), country_y(9));
                 quit(run);
 
-                Assert.True(pixels(with_force, 220, 276, false) > 500);
-                Assert.True(pixels(with_force, 278, 290, true) > 100);
-                Assert.True(pixels(without_force, 220, 276, false) > 500);
-                Assert.Equal(0, pixels(without_force, 278, 290, true));
+                Assert.True(GameRun.pixels(with_force, 220, 276, GameRun.black) > 500);
+                Assert.True(green(with_force, 278, 290) > 100);
+                Assert.True(GameRun.pixels(without_force, 220, 276, GameRun.black) > 500);
+                Assert.Equal(0, green(without_force, 278, 290));
                 Assert.Equal(9, run.read<CSave_param>("save.xml").Selected_country);
             }
         }

@@ -12,22 +12,10 @@ namespace orekaji.Tests
         const int smith_x = 85;
         const int smith_y = 145;
 
-        // Pixels of the text area's rows y0..y1 that are red (warnings) or black (text).
-        static int pixels(Bitmap screen, int y0, int y1, bool red)
+        // The warnings' dark red.
+        static int red(Bitmap screen, int y0, int y1)
         {
-            int count = 0;
-            for (int y = y0; y < y1; y++)
-            {
-                for (int x = 10; x < 200; x++)
-                {
-                    Color c = screen.GetPixel(x, y);
-                    if (red ? c.R > 100 && c.G < 60 && c.B < 60 : c.R < 80 && c.G < 80 && c.B < 80)
-                    {
-                        count++;
-                    }
-                }
-            }
-            return count;
+            return GameRun.pixels(screen, y0, y1, c => c.R > 100 && c.G < 60 && c.B < 60);
         }
 
         static Bitmap hover(GameRun run, int sword)
@@ -68,15 +56,15 @@ namespace orekaji.Tests
                 }
 
                 // Name, 攻撃力, force and 費用 on four lines, no warning.
-                Assert.Equal(0, pixels(can_make, 218, 296, true));
-                Assert.Equal(0, pixels(can_make, 278, 290, false));
+                Assert.Equal(0, red(can_make, 218, 296));
+                Assert.Equal(0, GameRun.pixels(can_make, 278, 290, GameRun.black));
                 // ※鍛冶Lvが足りない！ on the second line.
-                Assert.True(pixels(above_level, 234, 250, true) > 50);
+                Assert.True(red(above_level, 234, 250) > 50);
                 // ※資金が足りない！ on the fifth line.
-                Assert.True(pixels(too_dear, 278, 290, true) > 50);
+                Assert.True(red(too_dear, 278, 290) > 50);
                 // A rare variant adds its derivation chance as a fifth line.
-                Assert.Equal(0, pixels(rare, 218, 296, true));
-                Assert.True(pixels(rare, 278, 290, false) > 50);
+                Assert.Equal(0, red(rare, 218, 296));
+                Assert.True(GameRun.pixels(rare, 278, 290, GameRun.black) > 50);
             }
         }
 

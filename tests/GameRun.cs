@@ -90,6 +90,25 @@ namespace orekaji.Tests
             return bitmap;
         }
 
+        // Pixels of the text area (x 10..199) in rows y0..y1 whose colour matches.
+        public static int pixels(Bitmap screen, int y0, int y1, Func<Color, bool> match)
+        {
+            int count = 0;
+            for (int y = y0; y < y1; y++)
+            {
+                for (int x = 10; x < 200; x++)
+                {
+                    if (match(screen.GetPixel(x, y)))
+                    {
+                        count++;
+                    }
+                }
+            }
+            return count;
+        }
+
+        public static bool black(Color c) { return c.R < 80 && c.G < 80 && c.B < 80; }
+
         public T read<T>(string name)
         {
             using (FileStream stream = File.OpenRead("Content/dat/" + name))

@@ -51,8 +51,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum SpriteBlendMode
     {
-        None,
-        AlphaBlend,
         Additive,
     }
 

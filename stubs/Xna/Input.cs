@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework.Input
     // XNA's key values (the same as the Windows virtual-key codes).
     public enum Keys
     {
-        None = 0,
         D = 68,
     }
 

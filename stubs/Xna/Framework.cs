@@ -104,13 +104,7 @@ namespace Microsoft.Xna.Framework
             Window = new GameWindow(form);
             Content = new ContentManager();
             form.FormClosed += delegate { exiting(); };
-            form.Paint += delegate(object sender, PaintEventArgs e)
-            {
-                if (GraphicsDevice != null)
-                {
-                    e.Graphics.DrawImageUnscaled(GraphicsDevice.back_buffer, 0, 0);
-                }
-            };
+            form.Paint += delegate(object sender, PaintEventArgs e) { e.Graphics.DrawImageUnscaled(GraphicsDevice.back_buffer, 0, 0); };
             // Input comes from the window's own events.
             form.MouseMove += delegate(object sender, MouseEventArgs e) { set_mouse(e, null); };
             form.MouseDown += delegate(object sender, MouseEventArgs e) { set_mouse(e, ButtonState.Pressed); };

@@ -154,12 +154,13 @@ namespace orekaji.Tests
             using (GameRun run = new GameRun())
             {
                 // The base sword is full, so each batch either makes the variant (a 50% chance) or
-                // nothing; twenty batches miss it with a chance of one in a million.
+                // nothing; 24 batches make it fewer than twice with a chance of one in 600000. A batch
+                // costs at most やる気, so 1000 keeps the selection for the next one.
                 run.edit<CSword[]>("sword_list.xml", s => { s[1].count = 999; s[1].intimacy = 50; });
-                run.edit<CKajiya_param>("param.xml", p => { p.kaji_lv = 10; p.money = 100000; });
+                run.edit<CKajiya_param>("param.xml", p => { p.kaji_lv = 10; p.money = 1000; });
                 run.start();
                 click_sword(run, 1);
-                for (int i = 0; i < 20; i++)
+                for (int i = 0; i < 24; i++)
                 {
                     smith(run, 1);
                     run.frames(40);     // the completion effect
@@ -167,8 +168,9 @@ namespace orekaji.Tests
                 run.window().Close();
 
                 int rare = run.read<CSword[]>("sword_list.xml")[10].count;
-                Assert.True(rare > 0 || run.motivation() <= 3);
-                Assert.Equal(100000 - rare, run.read<CKajiya_param>("param.xml").money);
+                // More than one batch came, so the selection was kept after the first.
+                Assert.True(rare > run.motivation() || run.motivation() <= 3);
+                Assert.Equal(1000 - rare, run.read<CKajiya_param>("param.xml").money);
                 Assert.Equal(999 + rare, run.read<CSave_param>("save.xml").Total_make_sword);
             }
         }

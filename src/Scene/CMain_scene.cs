@@ -753,7 +753,7 @@ namespace orekaji.Scene
                                                     // drops at the end of this forge.
                                                     if(kajiya_param.money < swords[selected_sword].make_cap * kajiya_param.motivation
                                                         || (swords[selected_sword].count + kajiya_param.motivation >= 999
-                                                            && kajiya_param.money < (999 - swords[selected_sword].make_cap) * kajiya_param.motivation))
+                                                            && kajiya_param.money < (999 - swords[selected_sword].count) * swords[selected_sword].make_cap))
                                                     {
                                                         sword_select_flag = false;
                                                     }
@@ -775,7 +775,7 @@ namespace orekaji.Scene
                                                     kajiya_param.money -= swords[selected_sword].make_cap * kajiya_param.motivation;
                                                     if (kajiya_param.money < swords[selected_sword].make_cap * kajiya_param.motivation
                                                         || (swords[selected_sword].count + kajiya_param.motivation >= 999
-                                                            && kajiya_param.money < (999 - swords[selected_sword].make_cap) * kajiya_param.motivation))
+                                                            && kajiya_param.money < (999 - swords[selected_sword].count) * swords[selected_sword].make_cap))
                                                     {
                                                         sword_select_flag = false;
                                                     }
@@ -812,7 +812,7 @@ namespace orekaji.Scene
                                                     kajiya_param.money -= swords[selected_sword].make_cap * (999 - swords[selected_sword].count);
                                                     if (kajiya_param.money < swords[selected_sword].make_cap * kajiya_param.motivation
                                                         || (swords[selected_sword].count + kajiya_param.motivation >= 999
-                                                            && kajiya_param.money < (999 - swords[selected_sword].make_cap) * kajiya_param.motivation))
+                                                            && kajiya_param.money < (999 - swords[selected_sword].count) * swords[selected_sword].make_cap))
                                                     {
                                                         sword_select_flag = false;
                                                     }
@@ -829,7 +829,7 @@ namespace orekaji.Scene
                                                     kajiya_param.money -= swords[selected_sword].make_cap * kajiya_param.motivation;
                                                     if (kajiya_param.money < swords[selected_sword].make_cap * kajiya_param.motivation
                                                         || (swords[selected_sword].count + kajiya_param.motivation >= 999 
-                                                            && kajiya_param.money < (999 - swords[selected_sword].make_cap) * kajiya_param.motivation))
+                                                            && kajiya_param.money < (999 - swords[selected_sword].count) * swords[selected_sword].make_cap))
                                                     {
                                                         sword_select_flag = false;
                                                     }

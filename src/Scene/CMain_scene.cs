@@ -1080,6 +1080,12 @@ namespace orekaji.Scene
                             break;
                         }
                     }
+                    // どの国の色でもなければ国の説明を消す
+                    // A pixel of no country's colour clears the hover, as leaving the map does.
+                    if (Array.IndexOf(ConstParam.COUNTRY_COLOR_, c[0]) < 0)
+                    {
+                        mouse_on_country = -1;
+                    }
                 }
                 else
                 {

@@ -135,7 +135,8 @@ namespace orekaji.Tests
         {
             using (GameRun run = new GameRun())
             {
-                run.edit<CSword[]>("sword_list.xml", s => s[1].count = 990);
+                // Intimacy 0: the rare variant never comes instead.
+                run.edit<CSword[]>("sword_list.xml", s => { s[1].count = 990; s[1].intimacy = 0; });
                 run.edit<CKajiya_param>("param.xml", p => p.kaji_lv = 10);
                 run.start();
                 click_sword(run, 1);

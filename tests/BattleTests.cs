@@ -177,10 +177,12 @@ namespace orekaji.Tests
         [Fact]
         public void The_D_key_in_battle_wipes_progress()
         {
+            // Pressed in the fight, and during the fade into it.
+            foreach (int wait in new[] { 60, 0 })
             using (GameRun run = new GameRun())
             {
                 to_battle(run, 5, 10, 10, 30, 0);
-                run.frames(60);
+                run.frames(wait);
                 run.press_d();
 
                 CKajiya_param param = run.read<CKajiya_param>("param.xml");

@@ -348,6 +348,13 @@ namespace orekaji.Scene
                 delete_all_data();
                 save_all_xml();
                 load_all_xml();
+                // 戦いへのフェード中なら、国も剣も選ばれていないので鍛冶屋に戻る
+                // During the fade into battle the wipe leaves nothing to fight with: the forge starts again.
+                if (fade == 2)
+                {
+                    scene_manager.set_next(new CMain_scene());
+                    return;
+                }
             }
 
             // クリック状態をMouseStateから判定
